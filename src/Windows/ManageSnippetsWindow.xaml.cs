@@ -1,0 +1,106 @@
+/*
+ * Shows a caller-filled list of snippets and removes the selected ones one at a time through a
+ * service call on a background task. Each snippet leaves the local list only when the service
+ * returns a non-null result. The path element stays visible while removals run, and the window
+ * closes itself once the list is empty.
+ */
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+using TextExp.Datas;
+using TextExp.Datas.ISV;
+
+namespace TextExp.Windows
+{
+    public partial class ManageSnippetsWindow : Window
+    {
+        /// <summary>
+        /// The caller fills this before the window loads, and Window_Loaded binds it as the list's
+        /// items source.
+        /// </summary>
+        public List<Snippet> Snippets = new List<Snippet>();
+
+        public ManageSnippetsWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            path.Visibility = Visibility.Hidden;
+            // A plain List raises no change notifications, so the source is cleared and reassigned
+            // to make the list redraw; the same pair runs after each removal.
+            ItemsList.ItemsSource = null;
+            ItemsList.ItemsSource = Snippets;
+        }
+
+        private void RemoveButton_Click(object sender, RoutedEventArgs e)
+        {
+            path.Visibility = Visibility.Visible;
+            // The selection is copied first because each removal reassigns ItemsSource, which
+            // resets SelectedItems.
+            List<Snippet> selected = new List<Snippet>();
+            foreach (var item in ItemsList.SelectedItems)
+            {
+                selected.Add((Snippet)item);
+            }
+
+            foreach (Snippet snippet in selected)
+            {
+                // Result waits for each task, so snippets are handled strictly in order and a
+                // failed one stays in the list.
+                if (RemoveSnippet(snippet).Result)
+                {
+                    Snippets.Remove(snippet);
+                    ItemsList.ItemsSource = null;
+                    ItemsList.ItemsSource = Snippets;
+                }
+            }
+            path.Visibility = Visibility.Hidden;
+            if (Snippets.Count == 0)
+            {
+                Close();
+            }
+        }
+
+        private Task<bool> RemoveSnippet(Snippet snippet)
+        {
+            return Task.Run<bool>(delegate
+            {
+                try
+                {
+                    SnippetRequest request = new SnippetRequest
+                    {
+                        Shortcut = snippet.Shortcut,
+                        Text = snippet.Text,
+                        Description = snippet.Description
+                    };
+                    // Any exception, whether from building the request or from the service, ends
+                    // in false, just like a null result.
+                    if (LicenseService.RemoveSnippet(snippet.Id, request).Result != null)
+                    {
+                        return true;
+                    }
+                }
+                catch
+                {
+                }
+                return false;
+            });
+        }
+
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void Window_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape)
+            {
+                Close();
+            }
+        }
+    }
+}
