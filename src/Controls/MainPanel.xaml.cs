@@ -90,7 +90,7 @@ namespace TextExp.Controls
 
         private void InsertTokenMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            // Inserts the menu item's Tag, such as {date:yyyy-MM-dd}, by pasting it through the
+            // Inserts the menu item's Tag, such as [%Y%]-[%month%]-[%day%], by pasting it through the
             // clipboard so it replaces the selection at the caret, then puts the previous
             // clipboard text back.
             string m = (sender as MenuItem).Tag.ToString();

@@ -107,7 +107,8 @@ namespace TextExp.Datas
             get
             {
                 // Created lazily on first access, with steps in a fixed order: the database must
-                // be open before the background load queries it. Because the load is asynchronous,
+                // be open and the template variables known before the background load reads
+                // snippets, whose Content setter looks them up. Because the load is asynchronous,
                 // the RebuildSearchList here runs over a still-empty Categories; the completion
                 // handler rebuilds it once groups arrive.
                 if (null == instance)
@@ -115,8 +116,8 @@ namespace TextExp.Datas
                     instance = new MainViewModel();
 
                     instance.InitializeDatabase();
-                    instance.StartLoading();
                     instance.InitializeTemplateVariables();
+                    instance.StartLoading();
                     instance.RebuildSearchList();
                 }
 
@@ -270,11 +271,16 @@ namespace TextExp.Datas
             else
             {
                 // e.Result is the list built by OnLoadWork; the search list is rebuilt afterwards
-                // because Categories has just changed.
+                // because Categories has just changed. A database with no group yet, as at the
+                // first start, gets the default snippets.
                 Categories.Clear();
                 foreach (Group group in (List<Group>)e.Result)
                 {
                     Categories.Add(group);
+                }
+                if (0 == Categories.Count)
+                {
+                    LoadDefaultSnippets();
                 }
                 RebuildSearchList();
 
@@ -331,8 +337,8 @@ namespace TextExp.Datas
             // tabs. Carriage returns are stripped so both line-ending styles split the same way.
             string[] lines = Resources.default_text_txt.Replace("\r", "").Split('\n');
 
-            Group group_default = new Group() { Name = "Default", Enabled = true };
-            Categories.Add(group_default);
+            // The group, its folders and snippets are created and stored like any others.
+            Group group_default = SnippetActions.CreateLibrary("Default");
 
             Folder category = null;
             foreach (string line in lines)
@@ -343,37 +349,17 @@ namespace TextExp.Datas
                 // ignored.
                 if (3 == parts.Length)
                 {
-                    // A folder is closed and added when the folder name changes, so only
-                    // consecutive lines share a folder. Example: lines for Greetings, Greetings,
-                    // Sign give a Greetings folder with two snippets, added when Sign starts; a
-                    // later Greetings line would open a second folder of that name.
+                    // A new folder is started when the folder name changes, so only consecutive
+                    // lines share a folder. Example: lines for Greetings, Greetings, Sign give a
+                    // Greetings folder with two snippets, then a Sign folder; a later Greetings
+                    // line would open a second folder of that name.
                     if (null == category || parts[0] != category.Name)
                     {
-                        if (category != null)
-                        {
-                            group_default.Folders.Add(category);
-                        }
-                        category = new Folder() { Name = parts[0], Enabled = true, Parent = group_default };
+                        category = SnippetActions.CreateGroup(parts[0], group_default);
                     }
-                    if (category != null)
-                    {
-                        // The text serves as both title and content.
-                        Snippet snippet = new Snippet()
-                        {
-                            Abbreviation = parts[1],
-                            Title = parts[2],
-                            Type = "TEXT",
-                            Content = parts[2],
-                            Group = category
-                        };
-                        category.Snippets.Add(snippet);
-                    }
+                    // The text serves as both title and content.
+                    SnippetActions.CreateSnippet(category, parts[1], parts[2], parts[2]);
                 }
-            }
-            // The last open folder is added after the loop, since no name change follows it.
-            if (category != null)
-            {
-                group_default.Folders.Add(category);
             }
 
             RebuildSearchList();

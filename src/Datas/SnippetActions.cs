@@ -19,6 +19,16 @@ namespace TextExp.Datas
     public class SnippetActions
     {
         /// <summary>
+        /// After a delete, the deleted snippets leave what the expander searches and the shown
+        /// list.
+        /// </summary>
+        private static void RefreshSnippetLists()
+        {
+            MainViewModel.Instance.RebuildSearchList();
+            MainViewModel.Instance.ReloadSnippets();
+        }
+
+        /// <summary>
         /// インスタンス生成
         /// </summary>
         internal static Group CreateLibrary(string name)
@@ -52,6 +62,8 @@ namespace TextExp.Datas
             MainViewModel.Instance.Categories.Remove(library);
 
             SnippetLibraryRepository.Delete(library.Id);
+
+            RefreshSnippetLists();
         }
 
         /// <summary>
@@ -85,6 +97,8 @@ namespace TextExp.Datas
             folder.Parent?.Folders?.Remove(folder);
 
             GroupRepository.Delete(folder.Id);
+
+            RefreshSnippetLists();
         }
 
         /// <summary>
@@ -120,6 +134,8 @@ namespace TextExp.Datas
             snippet.Group.Snippets.Remove(snippet);
 
             SnippetRepository.Delete(snippet.Id);
+
+            RefreshSnippetLists();
         }
     }
 }

@@ -5,7 +5,6 @@
  */
 using System.Windows;
 using Material.Icons;
-using Material.Icons.WPF;
 using TextExp.Datas;
 using TextExp.Services;
 
@@ -31,7 +30,7 @@ namespace TextExp.Windows
         /// <param name="e">イベントデータ</param>
         private void ButtonOrder_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(Properties.Resources.OrderUrl);
+            System.Diagnostics.Process.Start(Properties.Resources.UrlOrder);
         }
 
         /// <summary>

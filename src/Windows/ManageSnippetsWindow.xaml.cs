@@ -72,9 +72,9 @@ namespace TextExp.Windows
                 {
                     SnippetRequest request = new SnippetRequest
                     {
-                        Shortcut = snippet.Shortcut,
-                        Text = snippet.Text,
-                        Description = snippet.Description
+                        Shortcut = snippet.Abbreviation,
+                        Text = snippet.Content,
+                        Description = snippet.Title
                     };
                     // Any exception, whether from building the request or from the service, ends
                     // in false, just like a null result.

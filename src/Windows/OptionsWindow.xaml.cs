@@ -10,7 +10,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Material.Icons;
-using Material.Icons.WPF;
 using TextExp.Datas;
 using TextExp.Services;
 
@@ -29,7 +28,7 @@ namespace TextExp.Windows
             InitializeComponent();
 
             // The item strings are also the stored values: the theme is saved as the selected
-            // item's text, and a sound item is passed as a file name to AppPaths.GetSoundFilePath.
+            // item's text, and a sound item is passed as a file name to AppPaths.GetSoundPath.
             KeyComboBox.ItemsSource = new[] { "All", "Space", "Tab", "Enter", };
             SoundComboBox.ItemsSource = new[] { "sound 1.wav", "sound 2.wav", "sound 3.wav", "sound 4.wav", "sound 5.wav", "sound 6.wav", "sound 7.wav" };
             OnOffSoundComboBox.ItemsSource = new[] { "onoff 1.wav", "onoff 2.wav" };
@@ -55,8 +54,8 @@ namespace TextExp.Windows
         /// <param name="e">イベントデータ</param>
         private void ButtonOK_Click(object sender, RoutedEventArgs e)
         {
-            // The HotkeyEditor has no binding in the XAML, so its value is copied into settings by
-            // hand before saving.
+            // The HotkeyEditor only reads HotKey through its DataContext, so its value is copied
+            // into settings by hand before saving.
             if (HotkeyBox != null)
                 AppSettings.Instance.HotKey = HotkeyBox.Hotkey;
 
@@ -122,7 +121,7 @@ namespace TextExp.Windows
         /// </summary>
         private void EndsoundTestButton_Click(object sender, RoutedEventArgs e)
         {
-            string path = AppPaths.GetSoundFilePath(SoundComboBox.SelectedItem?.ToString());
+            string path = AppPaths.GetSoundPath(SoundComboBox.SelectedItem?.ToString());
             if (File.Exists(path))
                 new System.Media.SoundPlayer(path).Play();
         }
@@ -131,7 +130,7 @@ namespace TextExp.Windows
         /// </summary>
         private void OnOffSole_Button_Click(object sender, RoutedEventArgs e)
         {
-            string path = AppPaths.GetSoundFilePath(OnOffSoundComboBox.SelectedItem?.ToString());
+            string path = AppPaths.GetSoundPath(OnOffSoundComboBox.SelectedItem?.ToString());
             if (File.Exists(path))
                 new System.Media.SoundPlayer(path).Play();
         }

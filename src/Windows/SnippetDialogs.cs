@@ -80,7 +80,7 @@ namespace TextExp.Windows
             if (!wnd.ShowDialog().GetValueOrDefault()) return;
 
             // データ取得
-            group.description = wnd.FolderName;
+            group.Name = wnd.FolderName;
 
             // 保存
             group.Save();
@@ -92,7 +92,7 @@ namespace TextExp.Windows
         /// <param name="folder">対象のグループ</param>
         public static void MoveSnippetToGroup(Folder folder)
         {
-            var oldParent = folder.parentNode;
+            var oldParent = folder.Parent;
 
             // 表示
             var wnd = new FolderPickerWindow(oldParent, folder, null) {Owner = Application.Current.MainWindow};
@@ -106,12 +106,12 @@ namespace TextExp.Windows
             {
                 // Removing comes before adding so the folder is never listed under both parents;
                 // oldParent may be null.
-                oldParent?.HotStringItems.Remove(folder);
-                newParent.HotStringItems.Add(folder);
-                folder.parentNode = newParent;
+                oldParent?.Folders.Remove(folder);
+                newParent.Folders.Add(folder);
+                folder.Parent = newParent;
             }
 
-            folder.description = wnd.FolderName;
+            folder.Name = wnd.FolderName;
             folder.Save();
         }
 

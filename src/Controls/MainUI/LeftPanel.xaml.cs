@@ -130,7 +130,7 @@ namespace TextExp.Controls.MainUI
             // Collects every folder beneath the group so snippets in nested folders are included
             // too.
             List<Folder> folders = new List<Folder>();
-            group.SetChildFoldersRecursive(folders);
+            group.GetAllGroups(folders);
 
             // The Contains check keeps a snippet from being listed twice when it is already in the
             // filtered list, for example from another checked group.
@@ -154,7 +154,7 @@ namespace TextExp.Controls.MainUI
                 return;
 
             List<Folder> folders = new List<Folder>();
-            group.SetChildFoldersRecursive(folders);
+            group.GetAllGroups(folders);
 
             // Each snippet of the subtree is removed; one that is not in the list is simply not
             // found.
@@ -238,7 +238,7 @@ namespace TextExp.Controls.MainUI
             var target = FindFolderOnDrag(e.OriginalSource as DependencyObject);
             // Dropping a folder on itself is refused, and so is dropping it on its current parent,
             // where the move would change nothing.
-            if (target != null && target != draggedFolder && target != draggedFolder.mParent)
+            if (target != null && target != draggedFolder && target != draggedFolder.Parent)
             {
                 // Refuses targets inside the dragged folder's own subtree, which would make the
                 // folder its own ancestor.
@@ -261,18 +261,18 @@ namespace TextExp.Controls.MainUI
             var target = FindFolderOnDrag(e.OriginalSource as DependencyObject);
             // Repeats the DragOver checks so the tree is never changed for a target DragOver would
             // refuse.
-            if (target == null || target == draggedFolder || target == draggedFolder.mParent)
+            if (target == null || target == draggedFolder || target == draggedFolder.Parent)
                 return;
 
             if (IsDescendant(draggedFolder, target))
                 return;
 
-            // Unlinks from the old parent before adding to the target and updating mParent, so the
+            // Unlinks from the old parent before adding to the target and updating Parent, so the
             // folder is not listed under both; a folder without a parent is only added. Save runs
             // last, once the new parent is set.
-            draggedFolder.mParent?.mRootFolders.Remove(draggedFolder);
-            target.mRootFolders.Add(draggedFolder);
-            draggedFolder.mParent = target;
+            draggedFolder.Parent?.Folders.Remove(draggedFolder);
+            target.Folders.Add(draggedFolder);
+            draggedFolder.Parent = target;
 
             draggedFolder.Save();
         }
@@ -292,7 +292,7 @@ namespace TextExp.Controls.MainUI
             // Starts at the node's parent, not the node itself; the callers rule out node equal to
             // ancestor beforehand. Example: with A containing B containing C, IsDescendant(A, C)
             // visits B, then A, and returns true, so A can't be dropped into C.
-            for (FolderParent current = node.mParent; current != null; current = current.mParent)
+            for (FolderParent current = node.Parent; current != null; current = current.Parent)
             {
                 if (current == ancestor)
                     return true;
