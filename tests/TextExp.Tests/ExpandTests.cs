@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using TextExp.Datas;
 using Xunit;
 
@@ -43,6 +45,28 @@ namespace TextExp.Tests
             string[] tokens = Variable("%vars%").GetValue().Split(Environment.NewLine);
             Assert.Contains("[%date%]", tokens);
             Assert.Equal(tokens.Length, tokens.Distinct().Count());
+        }
+    
+        [Fact]
+        public void EveryTokenTheEditorMenuInsertsExpands()
+        {
+            // The caret marker, the clipboard and the tab are handled by ReplaceText and ExpandContent
+            // themselves, the clipboard on Windows only.
+            // The caret marker and the tab are ReplaceText's to handle, and the clipboard is read on
+            // Windows only.
+            DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(folder.FullName, "src", "Controls", "MainPanel.xaml")))
+            {
+                folder = folder.Parent;
+            }
+            var tags = XDocument.Load(Path.Combine(folder.FullName, "src", "Controls", "MainPanel.xaml"))
+                .Descendants().Select(x => (string)x.Attribute("Tag")).Where(x => x != null && x != "[%|]" && x != "[%clipboard%]" && x != "\t").ToList();
+
+            Assert.Equal(19, tags.Count);
+            foreach (string tag in tags)
+            {
+                Assert.DoesNotContain("[%", new Snippet() { Content = tag }.ExpandContent());
+            }
         }
     }
 }

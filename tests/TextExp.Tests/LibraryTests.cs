@@ -136,6 +136,10 @@ namespace TextExp.Tests
             Assert.Equal(new[] { "addr", "Road" }, Model.SearchResults.Select(x => x.Abbreviation));
             Model.SearchText = "";
             Assert.Equal(3, Model.SearchResults.Count);
+            Model.SelectedContainer = inner;
+            Assert.Equal(new[] { "addr", "zip" }, Model.SearchResults.Select(x => x.Abbreviation));
+            Model.SelectedContainer = group;
+            Assert.Equal(3, Model.SearchResults.Count);
 
             Model.RebuildSearchList();
             Assert.Contains(Model.FilteredSnippets, x => x.Abbreviation == "zip");
@@ -158,6 +162,57 @@ namespace TextExp.Tests
             Assert.Equal(new[] { "hi", "ty" }, loaded.Folders[0].Snippets.Select(x => x.Abbreviation));
             Assert.Equal("Hello,", loaded.Folders[0].Snippets[0].Title);
             Assert.Contains(Model.FilteredSnippets, x => x.Abbreviation == "isod");
+        }
+    
+        [Fact]
+        public void ShortBlankTitleIsTheTextOnOneLine()
+        {
+            var snippet = new Snippet() { Title = "", Content = "" };
+            snippet.CopyFrom(new Snippet() { Title = "", Content = " Dear Sir,\r\nthank you " + new string('x', 70) });
+
+            Assert.Equal("Dear Sir, thank you " + new string('x', 70), snippet.Title);
+        }
+
+        [Fact]
+        public void FindByIdLooksThroughEveryLevel()
+        {
+            Group group = SnippetActions.CreateLibrary("Find");
+            Folder inner = SnippetActions.CreateGroup("Inner", SnippetActions.CreateGroup("Outer", group));
+            Snippet snippet = SnippetActions.CreateSnippet(inner, "find", "", "found");
+
+            Assert.Same(group, Model.FindById(group.Id));
+            Assert.Same(inner, Model.FindById(inner.Id));
+            Assert.Same(snippet, Model.FindById(snippet.Id));
+            Assert.Null(Model.FindById(Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void DisabledFolderAddsNoSnippetsToExpand()
+        {
+            Group group = SnippetActions.CreateLibrary("Disabled");
+            Folder off = SnippetActions.CreateGroup("Off", group);
+            Snippet hidden = SnippetActions.CreateSnippet(off, "hidden", "", "hidden");
+            Snippet shown = SnippetActions.CreateSnippet(SnippetActions.CreateGroup("On", group), "shown", "", "shown");
+            off.Enabled = false;
+
+            Model.RebuildSearchList();
+
+            Assert.DoesNotContain(hidden, Model.FilteredSnippets);
+            Assert.Contains(shown, Model.FilteredSnippets);
+            Assert.Contains(hidden, Model.GetAllSnippets());
+        }
+
+        [Fact]
+        public void MissingTitleAndTextAreReadAsEmpty()
+        {
+            Group group = SnippetActions.CreateLibrary("Nulls");
+            Folder folder = SnippetActions.CreateGroup("Folder", group);
+            DatabaseManager.Execute("INSERT INTO snippets (id, folder_id, abbreviation) VALUES (@p0, @p1, 'bare')", Guid.NewGuid().ToString(), folder.Id.ToString());
+
+            Snippet loaded = Assert.Single(Assert.Single(Reload(group).Folders).Snippets);
+
+            Assert.Equal("", loaded.Title);
+            Assert.Equal("", loaded.Content);
         }
     }
 }
