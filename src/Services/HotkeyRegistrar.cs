@@ -40,29 +40,22 @@ namespace TextExp.Services
                 dark = IsSystemDark();
             }
 
-            ResourceDictionary resources = Application.Current.Resources;
+            // Window, control and menu backgrounds, then their texts.
+            ResourceKey[] keys = { SystemColors.WindowBrushKey, SystemColors.ControlBrushKey, SystemColors.MenuBrushKey,
+                SystemColors.WindowTextBrushKey, SystemColors.ControlTextBrushKey, SystemColors.MenuTextBrushKey };
+            Brush[] brushes = { new SolidColorBrush(Color.FromRgb(0x20, 0x20, 0x20)), new SolidColorBrush(Color.FromRgb(0x33, 0x33, 0x33)),
+                new SolidColorBrush(Color.FromRgb(0x33, 0x33, 0x33)), Brushes.White, Brushes.White, Brushes.White };
 
-            if (dark)
+            for (int i = 0; i < keys.Length; i++)
             {
-                Brush back = new SolidColorBrush(Color.FromRgb(0x20, 0x20, 0x20));
-                Brush control = new SolidColorBrush(Color.FromRgb(0x33, 0x33, 0x33));
-                Brush text = Brushes.White;
-
-                resources[SystemColors.WindowBrushKey] = back;
-                resources[SystemColors.WindowTextBrushKey] = text;
-                resources[SystemColors.ControlBrushKey] = control;
-                resources[SystemColors.ControlTextBrushKey] = text;
-                resources[SystemColors.MenuBrushKey] = control;
-                resources[SystemColors.MenuTextBrushKey] = text;
-            }
-            else
-            {
-                resources.Remove(SystemColors.WindowBrushKey);
-                resources.Remove(SystemColors.WindowTextBrushKey);
-                resources.Remove(SystemColors.ControlBrushKey);
-                resources.Remove(SystemColors.ControlTextBrushKey);
-                resources.Remove(SystemColors.MenuBrushKey);
-                resources.Remove(SystemColors.MenuTextBrushKey);
+                if (dark)
+                {
+                    Application.Current.Resources[keys[i]] = brushes[i];
+                }
+                else
+                {
+                    Application.Current.Resources.Remove(keys[i]);
+                }
             }
         }
 
