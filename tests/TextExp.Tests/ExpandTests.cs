@@ -52,8 +52,6 @@ namespace TextExp.Tests
         {
             // The caret marker, the clipboard and the tab are handled by ReplaceText and ExpandContent
             // themselves, the clipboard on Windows only.
-            // The caret marker and the tab are ReplaceText's to handle, and the clipboard is read on
-            // Windows only.
             DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(folder.FullName, "src", "Controls", "MainPanel.xaml")))
             {
