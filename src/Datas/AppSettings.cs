@@ -329,6 +329,11 @@ namespace TextExp.Datas
         {
             string Path = AppPaths.SettingsPath;
 
+            // Field initializers bypass the file name setters, so the players for the default
+            // names are built here; a settings file that is read rebuilds them through CopyFrom.
+            LoadOnOffSound();
+            LoadReplaceSound();
+
             // A missing file is not an error: the else branch writes the current defaults so the
             // next start finds a file.
             if (File.Exists(Path))

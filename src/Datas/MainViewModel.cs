@@ -323,7 +323,7 @@ namespace TextExp.Datas
 
         private void InitializeTemplateVariables()
         {
-            foreach (string name in new string[] { "%year%", "%month%", "%day%", "%date%", "%time%", "%longdate%", "%longtime%", "%Y%", "%y%", "%MMM%", "%month%", "%MMMM%", "%DOW%", "%DOWF%", "%HH%", "%hh%", "%tt%", "%mm%", "%s%", "%guid%", "%GUID%", "%vars%", })
+            foreach (string name in new string[] { "%year%", "%month%", "%day%", "%date%", "%time%", "%longdate%", "%longtime%", "%Y%", "%y%", "%MMM%", "%MM%", "%MMMM%", "%DOW%", "%DOWF%", "%HH%", "%hh%", "%tt%", "%mm%", "%s%", "%guid%", "%GUID%", "%vars%", })
             {
                 // Snippet.UpdateVariables looks these shared objects up whenever snippet content
                 // changes.

@@ -17,7 +17,7 @@ namespace TextExp.Datas
         private static readonly Dictionary<string, string> formats = new Dictionary<string, string>
         {
             { "%year%", "yyyy" }, { "%Y%", "yyyy" }, { "%y%", "yy" }, { "%month%", "MM" }, { "%day%", "dd" },
-            { "%MMM%", "MMM" }, { "%MMMM%", "MMMM" }, { "%DOW%", "ddd" }, { "%DOWF%", "dddd" },
+            { "%MM%", "MM" }, { "%MMM%", "MMM" }, { "%MMMM%", "MMMM" }, { "%DOW%", "ddd" }, { "%DOWF%", "dddd" },
             { "%HH%", "HH" }, { "%hh%", "hh" }, { "%tt%", "tt" }, { "%mm%", "mm" }, { "%s%", "ss" },
         };
 

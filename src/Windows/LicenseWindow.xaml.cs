@@ -189,8 +189,8 @@ namespace TextExp.Windows {
         }
 
         /// <summary>
-        /// Pressing the mouse anywhere on the window that reaches this handler starts a drag, so
-        /// the window can be moved.
+        /// Pressing the left button on the pages, where this handler is hooked, starts a drag, so
+        /// the window can be moved; DragMove needs the left button down.
         /// </summary>
         private void Window_MouseDown(object sender, MouseButtonEventArgs e) {
             this.DragMove();

@@ -35,7 +35,7 @@ namespace TextExp.Windows
             ItemsList.ItemsSource = Snippets;
         }
 
-        private void RemoveButton_Click(object sender, RoutedEventArgs e)
+        private async void RemoveButton_Click(object sender, RoutedEventArgs e)
         {
             path.Visibility = Visibility.Visible;
             // The selection is copied first because each removal reassigns ItemsSource, which
@@ -48,9 +48,9 @@ namespace TextExp.Windows
 
             foreach (Snippet snippet in selected)
             {
-                // Result waits for each task, so snippets are handled strictly in order and a
-                // failed one stays in the list.
-                if (RemoveSnippet(snippet).Result)
+                // Each task is awaited, so snippets are handled strictly in order, the window keeps
+                // drawing meanwhile, and a failed one stays in the list.
+                if (await RemoveSnippet(snippet))
                 {
                     Snippets.Remove(snippet);
                     ItemsList.ItemsSource = null;

@@ -83,7 +83,7 @@ namespace TextExp.Windows
                 // The Run value is named after the assembly and holds the quoted executable path
                 // followed by --startup, so a path containing spaces stays one argument; any
                 // exception here is swallowed.
-                var rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                using var rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 rk.SetValue(assembly.GetName().Name, "\"" + assembly.Location + "\" --startup");
             }
@@ -95,7 +95,7 @@ namespace TextExp.Windows
         {
             try
             {
-                var rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                using var rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 // The value is deleted only if it exists, so unchecking when it was never set does
                 // nothing.
