@@ -274,11 +274,11 @@ namespace TextExp.Datas
 
             if (!string.IsNullOrEmpty(OnOffSoundFile))
             {
-                string Path = AppPaths.GetSoundPath(OnOffSoundFile);
+                string path = AppPaths.GetSoundPath(OnOffSoundFile);
 
-                if (File.Exists(Path))
+                if (File.Exists(path))
                 {
-                    onOffPlayer = new System.Media.SoundPlayer(Path);
+                    onOffPlayer = new SoundPlayer(path);
                     // Load reads the wave file synchronously now, so a later Play does not have to
                     // load it first.
                     onOffPlayer.Load();
@@ -306,11 +306,11 @@ namespace TextExp.Datas
 
             if (!string.IsNullOrEmpty(ReplaceSoundFile))
             {
-                string Path = TextExp.Services.AppPaths.GetSoundPath(ReplaceSoundFile);
+                string path = AppPaths.GetSoundPath(ReplaceSoundFile);
 
-                if (File.Exists(Path))
+                if (File.Exists(path))
                 {
-                    replacePlayer = new System.Media.SoundPlayer(Path);
+                    replacePlayer = new SoundPlayer(path);
                     replacePlayer.Load();
                 }
             }
@@ -327,7 +327,7 @@ namespace TextExp.Datas
 
         private void Load()
         {
-            string Path = AppPaths.SettingsPath;
+            string path = AppPaths.SettingsPath;
 
             // Field initializers bypass the file name setters, so the players for the default
             // names are built here; a settings file that is read rebuilds them through CopyFrom.
@@ -336,16 +336,16 @@ namespace TextExp.Datas
 
             // A missing file is not an error: the else branch writes the current defaults so the
             // next start finds a file.
-            if (File.Exists(Path))
+            if (File.Exists(path))
             {
                 try
                 {
-                    string JSON = File.ReadAllText(Path);
+                    string json = File.ReadAllText(path);
 
                     // Deserializing builds a separate AppSettings; CopyFrom then passes its values
                     // through this object's setters, so bindings are notified and the sound
                     // players are rebuilt.
-                    CopyFrom(JsonConvert.DeserializeObject<AppSettings>(JSON));
+                    CopyFrom(JsonConvert.DeserializeObject<AppSettings>(json));
                 }
                 catch (Exception ex)
                 {
@@ -395,15 +395,15 @@ namespace TextExp.Datas
 
         public void SaveSettings()
         {
-            string Path = TextExp.Services.AppPaths.SettingsPath;
+            string path = AppPaths.SettingsPath;
 
             try
             {
                 // Instance is serialized, not necessarily this object. JsonIgnore drops Instance
                 // and IsDirty, and Json.NET skips the private player fields by default.
-                string JSON = JsonConvert.SerializeObject(Instance, Formatting.Indented);
+                string json = JsonConvert.SerializeObject(Instance, Formatting.Indented);
 
-                File.WriteAllText(Path, JSON);
+                File.WriteAllText(path, json);
             }
             catch (Exception ex)
             {

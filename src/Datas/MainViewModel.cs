@@ -44,12 +44,12 @@ namespace TextExp.Datas
 
         public int GetSnippetCount()
         {
-            return TextExp.Services.Repositories.SnippetRepository.GetCount();
+            return SnippetRepository.GetCount();
         }
 
         public int GetGroupCount()
         {
-            return TextExp.Services.Repositories.GroupRepository.GetCount();
+            return GroupRepository.GetCount();
         }
 
         /// <summary>
@@ -249,10 +249,10 @@ namespace TextExp.Datas
             // BackgroundWorker runs OnLoadWork off the calling thread. When started from the UI
             // thread, RunWorkerCompleted is raised back on it, which lets OnLoadCompleted update
             // Categories and show message boxes.
-            var backgroundJsonLoader = new BackgroundWorker();
-            backgroundJsonLoader.DoWork += OnLoadWork;
-            backgroundJsonLoader.RunWorkerCompleted += OnLoadCompleted;
-            backgroundJsonLoader.RunWorkerAsync();
+            var loader = new BackgroundWorker();
+            loader.DoWork += OnLoadWork;
+            loader.RunWorkerCompleted += OnLoadCompleted;
+            loader.RunWorkerAsync();
         }
 
         private void OnLoadCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -338,9 +338,9 @@ namespace TextExp.Datas
             string[] lines = Resources.default_text_txt.Replace("\r", "").Split('\n');
 
             // The group, its folders and snippets are created and stored like any others.
-            Group group_default = SnippetActions.CreateLibrary("Default");
+            Group defaultGroup = SnippetActions.CreateLibrary("Default");
 
-            Folder category = null;
+            Folder folder = null;
             foreach (string line in lines)
             {
                 string[] parts = line.Trim().Split('\t');
@@ -353,12 +353,12 @@ namespace TextExp.Datas
                     // lines share a folder. Example: lines for Greetings, Greetings, Sign give a
                     // Greetings folder with two snippets, then a Sign folder; a later Greetings
                     // line would open a second folder of that name.
-                    if (null == category || parts[0] != category.Name)
+                    if (null == folder || parts[0] != folder.Name)
                     {
-                        category = SnippetActions.CreateGroup(parts[0], group_default);
+                        folder = SnippetActions.CreateGroup(parts[0], defaultGroup);
                     }
                     // The text serves as both title and content.
-                    SnippetActions.CreateSnippet(category, parts[1], parts[2], parts[2]);
+                    SnippetActions.CreateSnippet(folder, parts[1], parts[2], parts[2]);
                 }
             }
 
