@@ -184,17 +184,17 @@ namespace TextExp
 
         private void NewGroup_Click(object sender, RoutedEventArgs e)
         {
-            SnippetDialogs.ShowCreateDialog();
+            SnippetDialogs.ShowNewGroupDialog();
         }
 
         private void NewFolder_Click(object sender, RoutedEventArgs e)
         {
-            SnippetDialogs.ShowEditDialog(MainViewModel.Instance.SelectedContainer);
+            SnippetDialogs.ShowNewFolderDialog(MainViewModel.Instance.SelectedContainer);
         }
 
         private void NewSnippet_Click(object sender, RoutedEventArgs e)
         {
-            SnippetDialogs.ShowGroupDialog(MainViewModel.Instance.SelectedContainer as Folder);
+            SnippetDialogs.ShowNewSnippetDialog(MainViewModel.Instance.SelectedContainer as Folder);
         }
 
         private void DeleteSnippet_Click(object sender, RoutedEventArgs e)

@@ -4,7 +4,7 @@
  * into labelled combo-box entries, loads the existing snippets once, and preselects the folder
  * passed in. Every input change runs the same validation, which writes the status text and the
  * button's enabled state. On success the dialog returns true, and the caller reads SelectedFolder
- * and keyword.
+ * and Keyword.
  */
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace TextExp.Windows {
         /// </summary>
         private bool userInteracted = false;
         public Folder SelectedFolder => (folderComboBox.SelectedItem as FolderChoice)?.Folder;
-        public String keyword => keywordTextBox.Text.Trim();
+        public String Keyword => keywordTextBox.Text.Trim();
 
         public AddKeywordWindow(Folder initialFolder) {
             InitializeComponent();
@@ -54,9 +54,9 @@ namespace TextExp.Windows {
 
             existingSnippets = MainViewModel.Instance.GetAllSnippets();
 
-            // The cast to object forces a reference comparison, so only the same Folder instance
-            // matches. If none matches, the first choice is used, or none when the list is empty.
-            var found = choices.FirstOrDefault(x => (object)x.Folder == initialFolder);
+            // Only the same Folder instance matches. If none matches, the first choice is used, or
+            // none when the list is empty.
+            var found = choices.FirstOrDefault(x => x.Folder == initialFolder);
             folderComboBox.SelectedItem = found ?? choices.FirstOrDefault();
         }
 

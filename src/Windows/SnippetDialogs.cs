@@ -19,7 +19,7 @@ namespace TextExp.Windows
         /// </summary>
         /// <param name="parent">親</param>
         /// <returns>新規登録のグループ</returns>
-        public static Folder ShowEditDialog(FolderParent parent)
+        public static Folder ShowNewFolderDialog(FolderParent parent)
         {
             // ライセンスチェック
             if (!AppLauncher.FnLicenseCheck()) return null;
@@ -47,7 +47,7 @@ namespace TextExp.Windows
         /// ライブラリの新規登録
         /// </summary>
         /// <returns>新規登録のライブラリ</returns>
-        public static Group ShowCreateDialog()
+        public static Group ShowNewGroupDialog()
         {
             // ライセンスチェック
             if (!AppLauncher.FnLicenseCheck()) return null;
@@ -74,7 +74,7 @@ namespace TextExp.Windows
         /// ライブラリ名の変更
         /// </summary>
         /// <param name="group">変更するライブラリ</param>
-        public static void ShowAssignDialog(Group group)
+        public static void ShowRenameGroupDialog(Group group)
         {
             var wnd = new FolderPickerWindow(null, null, group) {Owner = Application.Current.MainWindow};
             if (!wnd.ShowDialog().GetValueOrDefault()) return;
@@ -90,7 +90,7 @@ namespace TextExp.Windows
         /// グループの移動と名前の変更
         /// </summary>
         /// <param name="folder">対象のグループ</param>
-        public static void MoveSnippetToGroup(Folder folder)
+        public static void ShowMoveFolderDialog(Folder folder)
         {
             var oldParent = folder.Parent;
 
@@ -120,7 +120,7 @@ namespace TextExp.Windows
         /// </summary>
         /// <param name="folder">登録先のグループ</param>
         /// <returns>登録結果</returns>
-        public static Snippet ShowGroupDialog(Folder folder = null)
+        public static Snippet ShowNewSnippetDialog(Folder folder = null)
         {
             // ライセンスチェック
             if (!AppLauncher.FnLicenseCheck()) return null;
@@ -130,7 +130,7 @@ namespace TextExp.Windows
             if (!wnd.ShowDialog().GetValueOrDefault()) return null;
 
             // 登録
-            var snippet = SnippetActions.CreateSnippet(wnd.SelectedFolder, wnd.keyword, "", "");
+            var snippet = SnippetActions.CreateSnippet(wnd.SelectedFolder, wnd.Keyword, "", "");
             // The order is: select the new snippet's folder, reload the list, then select the
             // snippet, so the selection is made in the reloaded list.
             MainViewModel.Instance.SelectedContainer = wnd.SelectedFolder;

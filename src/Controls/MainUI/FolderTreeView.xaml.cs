@@ -39,24 +39,24 @@ namespace TextExp.Controls.MainUI
             InitializeComponent();
         }
 
-        private void Toolbar_GroupSelected(object sender, RoutedPropertyChangedEventArgs<object> e)
+        private void NavigationTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             // A selected item that is not a FolderParent sets the container to null.
             MainViewModel.Instance.SelectedContainer = e.NewValue as FolderParent;
         }
 
-        private void Help_Click(object sender, RoutedEventArgs e)
+        private void NewFolder_Click(object sender, RoutedEventArgs e)
         {
-            var result = SnippetDialogs.ShowEditDialog(MainViewModel.Instance.SelectedContainer);
+            var result = SnippetDialogs.ShowNewFolderDialog(MainViewModel.Instance.SelectedContainer);
             MainViewModel.Instance.SelectedContainer = result;
         }
 
-        private void EnableGroup_Click(object sender, RoutedEventArgs e)
+        private void MoveFolder_Click(object sender, RoutedEventArgs e)
         {
-            SnippetDialogs.MoveSnippetToGroup((sender as MenuItem)?.Tag as Folder);
+            SnippetDialogs.ShowMoveFolderDialog((sender as MenuItem)?.Tag as Folder);
         }
 
-        private void AddGroup_Click(object sender, RoutedEventArgs e)
+        private void AddFolder_Click(object sender, RoutedEventArgs e)
         {
             // The Add Folder item has no Tag, so the clicked node comes from its ContextMenu,
             // whose Tag is bound to that node; this lets one handler serve both group and folder
@@ -64,17 +64,17 @@ namespace TextExp.Controls.MainUI
             FolderParent parent = ((sender as MenuItem)?.Parent as ContextMenu)?.Tag as FolderParent;
             if (parent != null)
             {
-                SnippetDialogs.ShowEditDialog(parent);
+                SnippetDialogs.ShowNewFolderDialog(parent);
             }
         }
 
         private void RemoveFolder_Click(object sender, RoutedEventArgs e)
         {
-            MenuItem m = sender as MenuItem;
-            if (m == null)
+            MenuItem item = sender as MenuItem;
+            if (item == null)
                 return;
 
-            Folder folder = m.Tag as Folder;
+            Folder folder = item.Tag as Folder;
             if (folder == null)
                 return;
 
@@ -89,11 +89,11 @@ namespace TextExp.Controls.MainUI
 
         private void RemoveGroup_Click(object sender, RoutedEventArgs e)
         {
-            MenuItem m = sender as MenuItem;
-            if (m == null)
+            MenuItem item = sender as MenuItem;
+            if (item == null)
                 return;
 
-            Group group = m.Tag as Group;
+            Group group = item.Tag as Group;
             if (group == null)
                 return;
 
@@ -105,19 +105,19 @@ namespace TextExp.Controls.MainUI
             }
         }
 
-        private void FolderProfile_Click(object sender, RoutedEventArgs e)
+        private void AddSnippet_Click(object sender, RoutedEventArgs e)
         {
-            MenuItem m = sender as MenuItem;
-            if (m == null)
+            MenuItem item = sender as MenuItem;
+            if (item == null)
                 return;
 
-            Folder folder = m.Tag as Folder;
+            Folder folder = item.Tag as Folder;
             if (folder == null)
                 return;
-            SnippetDialogs.ShowGroupDialog(folder);
+            SnippetDialogs.ShowNewSnippetDialog(folder);
         }
 
-        private void GroupPropertyChange(object sender, RoutedEventArgs e)
+        private void GroupCheckBox_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox check = sender as CheckBox;
             if (check == null)
@@ -143,7 +143,7 @@ namespace TextExp.Controls.MainUI
             this.ApplyFilter();
         }
 
-        private void GroupPropertyChangeFalse(object sender, RoutedEventArgs e)
+        private void GroupCheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
             CheckBox check = sender as CheckBox;
             if (check == null)
@@ -171,11 +171,11 @@ namespace TextExp.Controls.MainUI
 
         }
 
-        private void FolderDialog_Click(object sender, RoutedEventArgs e)
+        private void RenameGroup_Click(object sender, RoutedEventArgs e)
         {
-            var m = (sender as MenuItem)?.Tag as Group;
-            if (m != null)
-                SnippetDialogs.ShowAssignDialog(m);
+            var group = (sender as MenuItem)?.Tag as Group;
+            if (group != null)
+                SnippetDialogs.ShowRenameGroupDialog(group);
         }
 
         private void ThisTreeView_StartFolderDrag(object sender, MouseButtonEventArgs e)
