@@ -46,12 +46,12 @@ namespace TextExp.Controls
             isSyncing = true;
             HideSavedNotice();
 
-            Snippet m = this.DataContext as Snippet;
-            if (m != null)
+            Snippet snippet = this.DataContext as Snippet;
+            if (snippet != null)
             {
                 // Edits go to this copy, so switching snippets without saving leaves the original
                 // untouched.
-                Draft.CopyFrom(m);
+                Draft.CopyFrom(snippet);
                 ContentGrid.DataContext = Draft;
             }
             else
@@ -70,18 +70,18 @@ namespace TextExp.Controls
 
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
-            Snippet m = this.DataContext as Snippet;
-            if (m == null || !HasChanges())
+            Snippet snippet = this.DataContext as Snippet;
+            if (snippet == null || !HasChanges())
                 return;
 
             // After saving, Draft is recopied from the saved snippet so both match, HasChanges
             // returns false and Save is disabled.
-            m.CopyFrom(Draft);
-            m.Save();
+            snippet.CopyFrom(Draft);
+            snippet.Save();
             MainViewModel.Instance.RebuildSearchList();
 
             isSyncing = true;
-            Draft.CopyFrom(m);
+            Draft.CopyFrom(snippet);
             isSyncing = false;
 
             UpdateSaveButton();
@@ -93,20 +93,20 @@ namespace TextExp.Controls
             // Inserts the menu item's Tag, such as [%Y%]-[%month%]-[%day%], by pasting it through the
             // clipboard so it replaces the selection at the caret, then puts the previous
             // clipboard text back.
-            string m = (sender as MenuItem).Tag.ToString();
+            string token = (sender as MenuItem).Tag.ToString();
 
-            string g = Clipboard.GetText();
-            Clipboard.SetText(m);
+            string previousText = Clipboard.GetText();
+            Clipboard.SetText(token);
             ContentTextBox.Paste();
-            Clipboard.SetText(g);
+            Clipboard.SetText(previousText);
         }
 
         private void EnableToggle_Click(object sender, RoutedEventArgs e)
         {
-            bool m = EnableToggle.IsChecked ?? false;
+            bool wrap = EnableToggle.IsChecked ?? false;
             // The stored value is inverted: a checked toggle saves "no", and ApplyWrapSetting
             // reads "no" as wrapping on.
-            AppSettings.Instance.WrapText = m ? "no" : "yes";
+            AppSettings.Instance.WrapText = wrap ? "no" : "yes";
             AppSettings.Instance.SaveSettings();
 
             ApplyWrapSetting();
@@ -114,10 +114,10 @@ namespace TextExp.Controls
 
         private void ApplyWrapSetting()
         {
-            bool m = "no" == AppSettings.Instance.WrapText;
-            EnableToggle.IsChecked = m;
-            ContentTextBox.TextWrapping = m ? TextWrapping.Wrap : TextWrapping.NoWrap;
-            ToggleStateText.Text = m ? "On" : "Off";
+            bool wrap = "no" == AppSettings.Instance.WrapText;
+            EnableToggle.IsChecked = wrap;
+            ContentTextBox.TextWrapping = wrap ? TextWrapping.Wrap : TextWrapping.NoWrap;
+            ToggleStateText.Text = wrap ? "On" : "Off";
         }
 
         private void Draft_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -131,22 +131,22 @@ namespace TextExp.Controls
 
         private bool HasChanges()
         {
-            Snippet m = this.DataContext as Snippet;
-            if (m == null)
+            Snippet snippet = this.DataContext as Snippet;
+            if (snippet == null)
                 return false;
 
             // Compares ordinally with null treated as empty, so a null Title against "" is no
             // change while "abc" against "Abc" is a change.
             return !(string.Equals(
-                m.Abbreviation ?? "",
+                snippet.Abbreviation ?? "",
                 Draft.Abbreviation ?? "",
                 StringComparison.Ordinal)
                 && string.Equals(
-                    m.Title ?? "",
+                    snippet.Title ?? "",
                     Draft.Title ?? "",
                     StringComparison.Ordinal)
                 && string.Equals(
-                    m.Content ?? "",
+                    snippet.Content ?? "",
                     Draft.Content ?? "",
                     StringComparison.Ordinal));
         }

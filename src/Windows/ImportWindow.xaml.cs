@@ -22,8 +22,8 @@ namespace TextExp.Windows
         public class ImportItem
         {
             public string Label { get; set; } = "";
-            public string keywordText { get; set; } = "";
-            public string fullTest { get; set; } = "";
+            public string Keyword { get; set; } = "";
+            public string Text { get; set; } = "";
         }
 
         /// <summary>
@@ -88,10 +88,10 @@ namespace TextExp.Windows
                         item.Label = field;
                         break;
                     case 1:
-                        item.keywordText = field;
+                        item.Keyword = field;
                         break;
                     case 2:
-                        item.fullTest = field;
+                        item.Text = field;
                         ImportedItems.Add(item);
                         item = new ImportItem();
                         column = -1;
@@ -120,7 +120,7 @@ namespace TextExp.Windows
             foreach (ImportItem item in ImportedItems)
             {
                 if (!AppLauncher.FnLicenseCheck()) break;
-                SnippetActions.CreateSnippet(folder, item.keywordText, item.Label, item.fullTest);
+                SnippetActions.CreateSnippet(folder, item.Keyword, item.Label, item.Text);
             }
 
             MainViewModel.Instance.RebuildSearchList();

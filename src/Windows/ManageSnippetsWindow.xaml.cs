@@ -1,8 +1,8 @@
 /*
  * Shows a caller-filled list of snippets and removes the selected ones one at a time through a
  * service call on a background task. Each snippet leaves the local list only when the service
- * returns a non-null result. The path element stays visible while removals run, and the window
- * closes itself once the list is empty.
+ * returns a non-null result. The "Removing..." text stays visible while removals run, and the
+ * window closes itself once the list is empty.
  */
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -28,7 +28,7 @@ namespace TextExp.Windows
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            path.Visibility = Visibility.Hidden;
+            RemovingText.Visibility = Visibility.Hidden;
             // A plain List raises no change notifications, so the source is cleared and reassigned
             // to make the list redraw; the same pair runs after each removal.
             ItemsList.ItemsSource = null;
@@ -37,7 +37,7 @@ namespace TextExp.Windows
 
         private async void RemoveButton_Click(object sender, RoutedEventArgs e)
         {
-            path.Visibility = Visibility.Visible;
+            RemovingText.Visibility = Visibility.Visible;
             // The selection is copied first because each removal reassigns ItemsSource, which
             // resets SelectedItems.
             List<Snippet> selected = new List<Snippet>();
@@ -57,7 +57,7 @@ namespace TextExp.Windows
                     ItemsList.ItemsSource = Snippets;
                 }
             }
-            path.Visibility = Visibility.Hidden;
+            RemovingText.Visibility = Visibility.Hidden;
             if (Snippets.Count == 0)
             {
                 Close();

@@ -64,7 +64,7 @@ namespace TextExp.Windows
             Close();
         }
 
-        private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void ThemeComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (ThemeComboBox.SelectedItem == null)
                 return;
@@ -83,9 +83,9 @@ namespace TextExp.Windows
                 // The Run value is named after the assembly and holds the quoted executable path
                 // followed by --startup, so a path containing spaces stays one argument; any
                 // exception here is swallowed.
-                using var rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                using var runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                rk.SetValue(assembly.GetName().Name, "\"" + assembly.Location + "\" --startup");
+                runKey.SetValue(assembly.GetName().Name, "\"" + assembly.Location + "\" --startup");
             }
             catch
             {
@@ -95,31 +95,31 @@ namespace TextExp.Windows
         {
             try
             {
-                using var rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                using var runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 // The value is deleted only if it exists, so unchecking when it was never set does
                 // nothing.
-                if (rk.GetValue(assembly.GetName().Name) != null)
+                if (runKey.GetValue(assembly.GetName().Name) != null)
                 {
-                    rk.DeleteValue(assembly.GetName().Name);
+                    runKey.DeleteValue(assembly.GetName().Name);
                 }
             }
             catch
             {
             }
         }
-        private void optionStartup_Checked(object sender, RoutedEventArgs e)    // 毎回起動させるオプションチェック
+        private void OptionStartup_Checked(object sender, RoutedEventArgs e)    // 毎回起動させるオプションチェック
         {
             SetAutoStartup();
         }
-        private void optionStartup_Unchecked(object sender, RoutedEventArgs e)  // 毎回起動させるオプションチェック解除
+        private void OptionStartup_Unchecked(object sender, RoutedEventArgs e)  // 毎回起動させるオプションチェック解除
         {
             RemoveAutoStartup();
         }
         /// <summary>
         /// 音を鳴らすテストボタン　終了音
         /// </summary>
-        private void EndsoundTestButton_Click(object sender, RoutedEventArgs e)
+        private void SoundTestButton_Click(object sender, RoutedEventArgs e)
         {
             string path = AppPaths.GetSoundPath(SoundComboBox.SelectedItem?.ToString());
             if (File.Exists(path))
@@ -128,7 +128,7 @@ namespace TextExp.Windows
         /// <summary>
         /// 音を鳴らすテストボタン　切替音
         /// </summary>
-        private void OnOffSole_Button_Click(object sender, RoutedEventArgs e)
+        private void OnOffSoundTestButton_Click(object sender, RoutedEventArgs e)
         {
             string path = AppPaths.GetSoundPath(OnOffSoundComboBox.SelectedItem?.ToString());
             if (File.Exists(path))
